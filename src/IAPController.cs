@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using UnityEngine.Purchasing;
 
 public class IAPController : MonoBehaviour
 {
@@ -22,13 +23,14 @@ public class IAPController : MonoBehaviour
     }
     public void AdRemoveOnClick()
     {
+        Store.Buy("remove_ads", PurchaseResults);
     }
     /// <summary>
-    /// Hides the removal panel on success. Either way, only the status text is changed, without
-    /// activating it.
+    /// Hides the removal panel on success. Either way, the status text is shown with the result.
     /// </summary>
     public void PurchaseResults(bool completed)
     {
+        UIManager.uiMan.statusText.SetActive(true);
         if (completed)
         {
             adsRemoved = true;

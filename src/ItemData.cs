@@ -84,8 +84,7 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        // A new tooltip is spawned on each pointer enter. Exit does nothing, so copies are only
-        // removed when the inventory closes.
+        // A new tooltip is spawned on each pointer enter. Exit removes it again.
         GameObject activeTooltip = Instantiate(Inventory.inv.toolTip, transform.position, Quaternion.Euler(Vector3.zero));
         tooltip = activeTooltip.GetComponentInChildren<ToolTip>();
         tooltip.Activate(item);
@@ -93,5 +92,6 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public void OnPointerExit(PointerEventData eventData)
     {
+        if (tooltip != null) { Destroy(tooltip.transform.parent.gameObject); }
     }
 }

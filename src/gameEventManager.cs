@@ -278,6 +278,8 @@ public class gameEventManager : MonoBehaviour
         data.savedTriggers = tempTriggerString;
         Debug.Log("Event Triggers Saved: " + data.savedTriggers);
 
+        tempString = string.Empty;
+        tempInventoryData = string.Empty;
         // Each occupied slot adds its item ID to inv and either "E" (equipped) or its stack count
         // to invAmount, both '*'-terminated. Example: inv "4*7*" with invAmount "E*3*".
         for (int i = 0; i < Inventory.inv.slots.Count; i++)
@@ -305,8 +307,7 @@ public class gameEventManager : MonoBehaviour
         bf.Serialize(file, data);
         file.Close();
 
-        // These fields build strings by appending, so they must be cleared after each save or the
-        // next save would include stale data.
+        // These fields build strings by appending; Save starts them from empty.
         tempInventoryData = string.Empty;
         tempString = string.Empty;
         tempTriggerString = string.Empty;
@@ -380,10 +381,10 @@ public class gameEventManager : MonoBehaviour
             Debug.Log(data.inv);
             Debug.Log(data.invAmount);
             // Unequips before removing, so the item's stat bonuses are taken off first. RemoveItem
-            // drops only one from a stack.
+            // drops only one from a stack, so each slot is emptied in turn.
             for (int i = 0; i < Inventory.inv.items.Count; i++) // check existing inv and delete
             {
-                if (Inventory.inv.items[i].ID != -1) // if something has a time and is atively in inventory
+                while (Inventory.inv.items[i].ID != -1) // if something has a time and is atively in inventory
                 {
                     if (Inventory.inv.EquipmentCheck(Inventory.inv.items[i].ID)) // if item is equipped
                     {
