@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -52,12 +51,17 @@ public static class Program
         {
             var info = behaviour.GetType().GetMethod(method);
             if (info == null) { continue; }
-            bool given = number.HasValue;
-            object[] args = info.GetParameters().Select(p =>
-                p.ParameterType == typeof(PointerEventData) ? new PointerEventData { position = target.transform.position }
-                : p.ParameterType == typeof(Vector3) ? target.transform.position
-                : given && !(given = false) ? Convert.ChangeType(number.Value, p.ParameterType)
-                : p.DefaultValue).ToArray();
+            var parameters = info.GetParameters();
+            object[] args = new object[parameters.Length];
+            float? left = number; // goes to the first number parameter
+            for (int i = 0; i < args.Length; i++)
+            {
+                Type type = parameters[i].ParameterType;
+                if (type == typeof(PointerEventData)) { args[i] = new PointerEventData { position = target.transform.position }; }
+                else if (type == typeof(Vector3)) { args[i] = target.transform.position; }
+                else if (left.HasValue) { args[i] = Convert.ChangeType(left.Value, type); left = null; }
+                else { args[i] = parameters[i].DefaultValue; }
+            }
             try
             {
                 object result = info.Invoke(behaviour, args);

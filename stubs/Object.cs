@@ -84,6 +84,7 @@ namespace UnityEngine
             foreach (var child in g.transform.children) MarkDestroyed(child.gameObject);
         }
 
+        // Scenes unload nothing here, so every object already outlives a load.
         public static void DontDestroyOnLoad(Object target) { }
 
         public static T FindObjectOfType<T>() => Engine.Active().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
@@ -96,7 +97,7 @@ namespace UnityEngine
         public bool activeSelf { get; internal set; } = true;
         public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public GameObject(string name = "GameObject") : this(name, true) { }
+        public GameObject(string name) : this(name, true) { }
 
         internal GameObject(string name, bool inWorld)
         {
