@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class ItemDatabase : MonoBehaviour
 {
-    private List<Item> database = new List<Item>();
+    private List<Item> database;
 
     void Awake()
     {

@@ -62,19 +62,11 @@ namespace UnityEngine
         }
 
         // Removes the object at once from its parent and the world.
-        public static void Destroy(Object obj)
+        public static void Destroy(GameObject g)
         {
-            if (obj is GameObject g)
-            {
-                if (g.transform.parent == null) Engine.roots.Remove(g);
-                else g.transform.parent.children.Remove(g.transform);
-                MarkDestroyed(g);
-            }
-            else if (obj is Component c)
-            {
-                c.gameObject.components.Remove(c);
-                c.destroyed = true;
-            }
+            if (g.transform.parent == null) Engine.roots.Remove(g);
+            else g.transform.parent.children.Remove(g.transform);
+            MarkDestroyed(g);
         }
 
         static void MarkDestroyed(GameObject g)
