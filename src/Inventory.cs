@@ -188,6 +188,7 @@ public class Inventory : MonoBehaviour
                         playerHealthController.hp.playerCurrentHealth -= itemToEquip.Vitality;
                     }
                 }
+                break;
             }
         }
     }

@@ -120,7 +120,7 @@ public class gameEventManager : MonoBehaviour
     }
     /// <summary>
     /// The first PauseEverything toggles pause on and the second toggles it back, so calls must
-    /// stay paired. The whole slide runs in one frame because the loop never yields.
+    /// stay paired. The slide moves one step a frame.
     /// </summary>
     public IEnumerator TeleportToStage()
     {
@@ -131,6 +131,7 @@ public class gameEventManager : MonoBehaviour
         {
             Debug.Log("Moving");
             tp.transform.position += new Vector3(0.1f, 0f, 0);
+            yield return null;
         }
         PauseEverything();
         // Stage 7 is the hub. Leaving the hub returns to the stage stored on the last trip out,
@@ -199,7 +200,7 @@ public class gameEventManager : MonoBehaviour
         GameObject damageNums = Instantiate(damageNumbers, FindObjectOfType<playerStats>().transform.position, Quaternion.Euler(Vector3.zero));
         damageNums.GetComponent<floatingNumbers>().damageNumber = xpToGive;
         damageNums.GetComponent<floatingNumbers>().optionalText = "xp";
-        damageNums.GetComponent<floatingNumbers>().displayNumber.color = new Color(255f, 206f, 0);
+        damageNums.GetComponent<floatingNumbers>().displayNumber.color = new Color(1f, 206f / 255f, 0);
     }
 
     public void WipeProgress()
@@ -358,13 +359,16 @@ public class gameEventManager : MonoBehaviour
             Debug.Log(tempTriggerString);
             var tempArray = tempTriggerString.Split("*".ToCharArray());
 
-            // Token index equals event ID. Set flags from earlier play are never cleared, so flags
-            // only get added on load.
+            // Token index equals event ID. Flags saved off are cleared, so earlier play leaves none.
             for (int i = 0; i < tempArray.Length; i++)
             {
                 if (tempArray[i] == "t")
                 {
                     EventSetter(i);
+                }
+                else if (tempArray[i] == "f")
+                {
+                    savedEventTriggers[i] = false;
                 }
             }
 
@@ -441,8 +445,12 @@ public class gameEventManager : MonoBehaviour
 
             switch (data.attack)
             {
-                // Attack 1 is fire and 2 is longShot. Any other value leaves the current attack
-                // unchanged.
+                // Attack 0 is normal, 1 is fire and 2 is longShot. Any other value leaves the
+                // current attack unchanged.
+                case 0:
+                    playerAttackTypes.pat.PlayerAttackSelector(BarkType.normal);
+                    playerInfo.pi.player.currentBark = BarkType.normal;
+                    break;
                 case 1:
                     playerAttackTypes.pat.PlayerAttackSelector(BarkType.fire);
                     playerInfo.pi.player.currentBark = BarkType.fire; // update player bark to save

@@ -39,11 +39,11 @@ public class gameLoader : MonoBehaviour
     }
     public void NewGame()
     {
+        startingGame = true;
         // The options panel reuses the transition without wiping the save.
         if (!optionPanel)
         {
             AnalyticsEvent.GameStart();
-            startingGame = true;
             gameEventManager.geMan.WipeProgress();
         }
         GameObject cloner = Instantiate(transistion);

@@ -116,6 +116,13 @@ public class GameTests : IDisposable
         Assert.True(File.Exists(dir + "/playerInfo.dat"));
         Assert.True(Game.EventChecker(5));
         Assert.Equal("main", Scene);
+
+        NewWorld();
+        loader = GameObject.Find("Title").GetComponent<gameLoader>();
+        loader.optionPanel = true;
+        loader.transform.Find("Intro").gameObject.SetActive(true);
+        Run(4f);
+        Assert.Equal(2, Count("Scene main loaded")); // the cutscene's end starts it once
     }
 
     [Fact]
@@ -170,11 +177,13 @@ public class GameTests : IDisposable
 
         NewWorld();
         for (int i = 0; i < 3; i++) { Inv.AddItem(1); } // a held stack is emptied, not added to
+        Game.EventSetter(6); // not in the save
         Game.Load();
         Assert.Equal("main", Scene);
         Assert.Equal(5, levelManager.levelMan.currentStage);
         Assert.Single(Roots("Desert(Clone)"));
         Assert.True(Game.EventChecker(35));
+        Assert.False(Game.EventChecker(6));
         Assert.True(UIManager.uiMan.dashButton.activeSelf);
         Assert.Equal("3", Label(0));
         Assert.Equal("E", Label(1));
@@ -294,6 +303,11 @@ public class GameTests : IDisposable
         playerHealthController.hp.playerCurrentHealth = 8;
         Inv.EquipItem(3);
         Assert.Equal((20, 8), (playerHealthController.hp.playerMaxHealth, playerHealthController.hp.playerCurrentHealth));
+
+        Inv.AddItem(2);
+        Inv.AddItem(2);
+        Inv.EquipItem(2); // equips the first of two copies
+        Assert.Equal((2, "E", ""), (playerStats.pStats.armor, Label(1), Label(2)));
     }
 
     [Fact]
@@ -368,6 +382,7 @@ public class GameTests : IDisposable
     {
         levelManager.levelMan.StageSelector(2);
         Game.StartCoroutine(Game.TeleportToStage());
+        Run(1f);
         Assert.Equal(7, levelManager.levelMan.currentStage);
         Assert.Single(Roots("Hub(Clone)"));
         Assert.Empty(Roots("Teleport(Clone)"));
@@ -376,11 +391,13 @@ public class GameTests : IDisposable
         Assert.Equal((1, 1), (Count("pause: True"), Count("pause: False")));
         Assert.False(Game.pauseToggle);
         Game.StartCoroutine(Game.TeleportToStage());
+        Run(1f);
         Assert.Equal(2, levelManager.levelMan.currentStage);
 
         NewWorld();
         levelManager.levelMan.StageSelector(7);
         Game.StartCoroutine(Game.TeleportToStage());
+        Run(1f);
         Assert.Equal(0, levelManager.levelMan.currentStage);
     }
 
