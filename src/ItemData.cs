@@ -27,8 +27,8 @@ public class ItemData : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     // Start is called before the first frame update
     void Start()
     {
-        inv = Inventory.inv.GetComponent<Inventory>();
-        tooltip = Inventory.inv.GetComponent<Inventory>().toolTip.GetComponent<ToolTip>();
+        inv = Inventory.inv;
+        tooltip = Inventory.inv.toolTip.GetComponent<ToolTip>();
         // Items under a shopUI parent are treated as shop items.
         if(GetComponentInParent<shopUI>() != null) { isShop = true; }
 
