@@ -35,7 +35,7 @@ public class gameLoader : MonoBehaviour
         // Any transition instance spawned before this call is lost on load unless it is marked
         // DontDestroyOnLoad, as NewGame does.
         SceneManager.LoadScene(sceneName);
-        GameObject cloner = Instantiate(transistion);
+        Instantiate(transistion);
     }
     public void NewGame()
     {
