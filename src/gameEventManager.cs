@@ -36,7 +36,7 @@ public class gameEventManager : MonoBehaviour
     public GameObject exclamation;
     public GameObject itemPickup;
 
-    private string tempString;
+    private string tempIDString;
     private string tempInventoryData;
     private string tempAmountString;
     private float distance;
@@ -279,7 +279,7 @@ public class gameEventManager : MonoBehaviour
         data.savedTriggers = tempTriggerString;
         Debug.Log("Event Triggers Saved: " + data.savedTriggers);
 
-        tempString = string.Empty;
+        tempIDString = string.Empty;
         tempInventoryData = string.Empty;
         // Each occupied slot adds its item ID to inv and either "E" (equipped) or its stack count
         // to invAmount, both '*'-terminated. Example: inv "4*7*" with invAmount "E*3*".
@@ -288,7 +288,7 @@ public class gameEventManager : MonoBehaviour
 
             if (Inventory.inv.items[i].ID != -1)
             {
-                tempString = tempString + Inventory.inv.slots[i].transform.GetComponentInChildren<ItemData>().item.ID + "*";
+                tempIDString = tempIDString + Inventory.inv.slots[i].transform.GetComponentInChildren<ItemData>().item.ID + "*";
 
                 if (Inventory.inv.slots[i].transform.GetComponentInChildren<Text>().text == "E")
                 {
@@ -301,7 +301,7 @@ public class gameEventManager : MonoBehaviour
             }
         }
         data.invAmount = tempInventoryData;
-        data.inv = tempString;
+        data.inv = tempIDString;
 
         Debug.Log("Inventory amounts saved: " + data.invAmount + "    Inventory data string: " + data.inv);
 
@@ -310,7 +310,7 @@ public class gameEventManager : MonoBehaviour
 
         // These fields build strings by appending; Save starts them from empty.
         tempInventoryData = string.Empty;
-        tempString = string.Empty;
+        tempIDString = string.Empty;
         tempTriggerString = string.Empty;
 
         UIManager.uiMan.statusText.SetActive(true);
@@ -357,16 +357,16 @@ public class gameEventManager : MonoBehaviour
 
             tempTriggerString = data.savedTriggers;
             Debug.Log(tempTriggerString);
-            var tempArray = tempTriggerString.Split("*".ToCharArray());
+            var triggerArray = tempTriggerString.Split("*".ToCharArray());
 
             // Token index equals event ID. Flags saved off are cleared, so earlier play leaves none.
-            for (int i = 0; i < tempArray.Length; i++)
+            for (int i = 0; i < triggerArray.Length; i++)
             {
-                if (tempArray[i] == "t")
+                if (triggerArray[i] == "t")
                 {
                     EventSetter(i);
                 }
-                else if (tempArray[i] == "f")
+                else if (triggerArray[i] == "f")
                 {
                     savedEventTriggers[i] = false;
                 }
@@ -377,10 +377,10 @@ public class gameEventManager : MonoBehaviour
             { UIManager.uiMan.dashButton.SetActive(true); }
             // loginventory/equip/armor stats/dmgbonus/hp
 
-            tempString = data.inv;
+            tempIDString = data.inv;
             tempAmountString = data.invAmount;
-            var loadArray = tempString.Split("*".ToCharArray());
-            var loadArray2 = tempAmountString.Split("*".ToCharArray());
+            var idArray = tempIDString.Split("*".ToCharArray());
+            var amountArray = tempAmountString.Split("*".ToCharArray());
 
             Debug.Log(data.inv);
             Debug.Log(data.invAmount);
@@ -400,10 +400,10 @@ public class gameEventManager : MonoBehaviour
             }
 
             // The trailing '*' leaves an empty last token, hence Length - 1.
-            for (int i = 0; i < loadArray.Length - 1; i++)
+            for (int i = 0; i < idArray.Length - 1; i++)
             {
-                if (i >= loadArray2.Length) { break; }
-                bool check = int.TryParse(loadArray2[i], out int amount);
+                if (i >= amountArray.Length) { break; }
+                bool check = int.TryParse(amountArray[i], out int amount);
 
                 // A numeric amount re-adds that many copies. An "E" token adds one copy and equips
                 // it, reapplying its stat bonuses.
@@ -411,13 +411,13 @@ public class gameEventManager : MonoBehaviour
                 {
                     for (int y = 1; y <= amount; y++)
                     {
-                        Inventory.inv.AddItem(int.Parse(loadArray[i]));
+                        Inventory.inv.AddItem(int.Parse(idArray[i]));
                     }
                 }
-                if (loadArray2[i] == "E")
+                if (amountArray[i] == "E")
                 {
-                    Inventory.inv.AddItem(int.Parse(loadArray[i]));
-                    Inventory.inv.EquipItem(int.Parse(loadArray[i]));
+                    Inventory.inv.AddItem(int.Parse(idArray[i]));
+                    Inventory.inv.EquipItem(int.Parse(idArray[i]));
                 }
             }
 
