@@ -317,7 +317,7 @@ public class gameEventManager : MonoBehaviour
         UIManager.uiMan.statusValue.text = "Progress Saved";
 
         // save slot information
-        playerInfo.pi.player.currentStage = string.Empty + levelManager.levelMan.levels[levelManager.levelMan.currentStage].tilePrefab.name; // name of current stage
+        playerInfo.pi.player.currentStage = levelManager.levelMan.levels[levelManager.levelMan.currentStage].tilePrefab.name; // name of current stage
         SaveSystem.SaveData(playerInfo.pi.player, SettingsManager.sm.currentSettings.currentSaveSlot);
     }
 
