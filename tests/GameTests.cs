@@ -14,7 +14,7 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test builds the example's world in its own save folder and runs the jobs through it.
+/// Each test builds the example's world in its own save folder and plays the game through it.
 /// </summary>
 public class GameTests : IDisposable
 {
